@@ -100,9 +100,10 @@ namespace Melmedex.Prireza.CoreDotNet.IO
             }
             else if (_primitiveList != null)
             {
+                string indentString = Block.GetIndentString(indentLevel);
                 // simple primitive list
 
-                builder.Append(_listName).Append("(");
+                builder.Append(indentString).Append(_listName).Append("(");
                 bool first = true;
                 foreach (object item in _primitiveList)
                 {
@@ -158,15 +159,15 @@ namespace Melmedex.Prireza.CoreDotNet.IO
             }
             else if (t == typeof(Int32) ||
                     t == typeof(Int16) ||
-                    t == typeof(int) ||
+                    t == typeof(UInt32) ||
                     t == typeof(Int64) ||
                     t == typeof(Double) ||
                     t == typeof(float) ||
                     t == typeof(System.Decimal) ||
                     t == typeof(System.UInt64))
             {
-                // Numbers are written without quotes; Byte, UInt32 and other types not listed fall
-                // through to the quoted-string path.
+                // Numbers are written without quotes; Byte and other types not listed fall through
+                // to the quoted-string path.
                 return Util.GlobalizationUtil.ConvertObjectToStringIC(primitive);
             }
             else
