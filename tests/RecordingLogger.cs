@@ -21,10 +21,7 @@ namespace Melmedex.Prireza.CoreDotNet.Tests
 
         public void Log(string debugMsg, int logLevel, string logSource)
         {
-            lock (Entries)
-            {
-                Entries.Add((debugMsg, logLevel, logSource));
-            }
+            Entries.Add((debugMsg, logLevel, logSource));
         }
 
         public void Dispose()
