@@ -46,6 +46,9 @@ namespace Melmedex.Prireza.CoreDotNet.Tests
             string directory = Path.GetDirectoryName(path);
             Assert.Contains(directory, AssemblyUtil.IronPythonSearchPaths());
             Assert.Same(library, AssemblyUtil.SearchAndLoadAssembly("Melmedex.Prireza.CoreDotNet", new[] { directory }));
+            string copy = Path.Combine(Path.GetTempPath(), "prireza-library.bin");
+            File.Copy(path, copy, true);
+            Assert.Same(library, AssemblyUtil.VerifyAndLoadFrom(copy));
         }
 
         [Fact]

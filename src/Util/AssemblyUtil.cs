@@ -22,9 +22,11 @@ namespace Melmedex.Prireza.CoreDotNet.Util
             int pathRef1ERRNum = unchecked((int)0x80131018);
             try
             {
-                // Only the file name without extension is kept, and Assembly.Load resolves it by
-                // name. The directory is discarded, and the suffix check is case-sensitive.
-                if (assemblyPathOrName.EndsWith(".dll"))
+                // An existing file is loaded from its path. Otherwise only the file name without
+                // extension is kept, and Assembly.Load resolves it by name.
+                if (File.Exists(assemblyPathOrName))
+                    return Assembly.LoadFrom(assemblyPathOrName);
+                if (assemblyPathOrName.EndsWith(".dll", StringComparison.OrdinalIgnoreCase))
                     assemblyPathOrName = Path.GetFileNameWithoutExtension(assemblyPathOrName);
                 return Assembly.Load(assemblyPathOrName);
             }
