@@ -86,10 +86,10 @@ namespace Melmedex.Prireza.CoreDotNet.Tests
         public void ShellCommandOutputAndErrorInOneStream()
         {
             var stream = new MemoryStream();
-            ProcessManager.ExecShellCommand("echo out; echo err 1>&2", stream);
+            ProcessManager.ExecShellCommand("echo \"out  put\"; echo err 1>&2", stream);
             string[] lines = Encoding.UTF8.GetString(stream.ToArray())
                 .Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
-            Assert.Equal(new[] { "err", "out" }, lines.OrderBy(line => line));
+            Assert.Equal(new[] { "err", "out  put" }, lines.OrderBy(line => line));
         }
     }
 }

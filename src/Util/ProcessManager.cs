@@ -104,9 +104,10 @@ namespace Melmedex.Prireza.CoreDotNet.Util
             if (Environment.OSVersion.Platform == PlatformID.Unix)
             {
                 process.StartInfo.FileName = Environment.GetEnvironmentVariable("SHELL");
-                // The command is placed inside double quotes without escaping, so quotes inside
-                // cmd change how the shell splits it.
-                process.StartInfo.Arguments = "-c \"" + cmd + "\"";
+                // The command is handed over as one argument, so quotes inside cmd reach the
+                // shell unchanged.
+                process.StartInfo.ArgumentList.Add("-c");
+                process.StartInfo.ArgumentList.Add(cmd);
             }
             else
             {
