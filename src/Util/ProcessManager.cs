@@ -60,6 +60,9 @@ namespace Melmedex.Prireza.CoreDotNet.Util
                         }
                     }
                 }
+                // Both streams have ended, so no callback waits on the handles any more.
+                this._readyWaitHandle.Dispose();
+                this._dataWaitHandle.Dispose();
             }
             private void OnErrorDataReceived(object sender, DataReceivedEventArgs args)
             {
