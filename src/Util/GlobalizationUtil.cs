@@ -113,10 +113,8 @@ namespace Melmedex.Prireza.CoreDotNet.Util
         /// <returns></returns>
         public static string ConvertObjectToStringIC(Object obj)
         {
-            // This check comes before the null test, so with globalization off, a null input
-            // throws instead of returning null.
-            if (m_bNoGlobalization) return obj.ToString();
             if (obj == null) return null; // return nothing
+            if (m_bNoGlobalization) return obj.ToString();
             if (obj is string) return (string)obj; // return string
 
             if (obj is Single) return ((Single)obj).ToString(m_cultureInfo);
