@@ -19,7 +19,7 @@ namespace Melmedex.Prireza.CoreDotNet.Util
             // This HRESULT, or a message mentioning "expected manifest", marks the file as not
             // being a .NET assembly, and is reported as a plain Exception naming the assembly. Any
             // other bad-image error is rethrown unchanged.
-            int pathRef1ERRNum = unchecked((int)0x80131018);
+            int assemblyExpectedHResult = unchecked((int)0x80131018);
             try
             {
                 // An existing file is loaded from its path. Otherwise only the file name without
@@ -32,7 +32,7 @@ namespace Melmedex.Prireza.CoreDotNet.Util
             }
             catch (BadImageFormatException bie)
             {
-                if (Marshal.GetHRForException(bie) == pathRef1ERRNum ||
+                if (Marshal.GetHRForException(bie) == assemblyExpectedHResult ||
                     bie.Message.Contains("expected manifest"))
                     throw new Exception(assemblyPathOrName + " is not a .NET assembly");
                 throw;
