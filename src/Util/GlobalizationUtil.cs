@@ -130,7 +130,7 @@ namespace Melmedex.Prireza.CoreDotNet.Util
 
 
         /// <summary>
-        /// Sentence: A GlobalizationUtil.ToStringIC(double) for typed literals.
+        /// A GlobalizationUtil.ToStringIC(double) for typed literals.
         /// </summary>
         /// <param name="doubleVal"> Double to convert. </param>
         /// <returns> The given double as a string. </returns>
@@ -140,7 +140,7 @@ namespace Melmedex.Prireza.CoreDotNet.Util
         }
 
         /// <summary>
-        /// Sentence: A GlobalizationUtil.ToStringIC(float) for typed literals.
+        /// A GlobalizationUtil.ToStringIC(float) for typed literals.
         /// </summary>
         /// <param name="floatVal"> Float to convert. </param>
         /// <returns> The given float as a string. </returns>
@@ -150,7 +150,7 @@ namespace Melmedex.Prireza.CoreDotNet.Util
         }
 
         /// <summary>
-        /// Sentence: A GlobalizationUtil.ToStringIC(decimal) for typed literals.
+        /// A GlobalizationUtil.ToStringIC(decimal) for typed literals.
         /// </summary>
         /// <param name="decimalVal"> Decimal to convert. </param>
         /// <returns> The given decimal as a string. </returns>
