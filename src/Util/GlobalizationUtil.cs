@@ -96,13 +96,13 @@ namespace Melmedex.Prireza.CoreDotNet.Util
         /// <returns> ConvertObjectToStringIC(val) if conversion successful, null otherwise. </returns>
         public static string validateIC<T>(Object val, TryParseDecPointFunctionIC<T> tryParseFunc)
         {
-            string tmp = ConvertObjectToStringIC(val);
-            T suc;
+            string valString = ConvertObjectToStringIC(val);
+            T parsedValue;
             // NumberStyles.Number allows thousands separators, so "1,000" validates as 1000 but is
             // returned unchanged as "1,000".
-            if (!tryParseFunc.Invoke(tmp, NumberStyles.Number | NumberStyles.AllowExponent, m_cultureInfo, out suc))
+            if (!tryParseFunc.Invoke(valString, NumberStyles.Number | NumberStyles.AllowExponent, m_cultureInfo, out parsedValue))
                 return null;
-            return tmp; // all fine, return the number as a valid string
+            return valString; // all fine, return the number as a valid string
         }
 
 
