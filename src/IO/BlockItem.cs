@@ -123,11 +123,11 @@ namespace Melmedex.Prireza.CoreDotNet.IO
             else
             {
                 string indentString = Block.GetIndentString(indentLevel);
-                // A null value is logged at level 2 and then written as the empty quoted string
+                // A null value is logged as a warning and then written as the empty quoted string
                 // ''.
                 if (_val == null)
                 {
-                    Services.Logger.Log("BlockItem named " + _name + " has null value. Treating as empty string\n", 2, "AppendBlockItemString");
+                    Services.Logger.LogWarning("BlockItem named " + _name + " has null value. Treating as empty string\n", "AppendBlockItemString");
                 }
                 DoAppendPrimitiveValue(builder, indentString, _name, (_val == null) ? "" : _val);
             }
