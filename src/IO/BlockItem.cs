@@ -115,8 +115,7 @@ namespace Melmedex.Prireza.CoreDotNet.IO
                     {
                         builder.Append(",");
                     }
-                    string propValueStringToWrite = GetPrimitiveString(item);
-                    builder.Append(propValueStringToWrite);
+                    builder.Append(GetPrimitiveString(item));
                 }
                 builder.AppendLine(")");
             }
@@ -136,8 +135,7 @@ namespace Melmedex.Prireza.CoreDotNet.IO
         private static void
             DoAppendPrimitiveValue(StringBuilder builder, string indentString, string name, object value)
         {
-            string propValueStringToWrite = GetPrimitiveString(value);
-            builder.AppendLine(indentString + name + "=" + propValueStringToWrite);
+            builder.AppendLine(indentString + name + "=" + GetPrimitiveString(value));
         }
 
         private static string GetPrimitiveString(object primitive)
@@ -147,8 +145,7 @@ namespace Melmedex.Prireza.CoreDotNet.IO
             Type t = primitive.GetType();
             if (t == typeof(Boolean))
             {
-                Boolean i1 = (Boolean)primitive;
-                if (i1)
+                if ((Boolean)primitive)
                 {
                     return "true";
                 }
