@@ -38,12 +38,12 @@ namespace Melmedex.Prireza.CoreDotNet
             byte* aPtr = (byte*)utf8StrPtr.ToPointer();
             // A zero pointer returns early and leaves both the value and the set flag unchanged,
             // unlike the ANSI and Unicode setters.
-            if ((IntPtr)aPtr == IntPtr.Zero) return;
+            if (utf8StrPtr == IntPtr.Zero) return;
 
             byte* aPtrMove = aPtr;
             // The scan trusts native code to supply a terminator; without one it runs past the end
             // of the buffer.
-            while (*aPtrMove != (byte)0)
+            while (*aPtrMove != 0)
                 aPtrMove++;    // Find (byte)0 terminator
 
             // The length counts bytes, not characters, so a four-byte buffer holding two two-byte
