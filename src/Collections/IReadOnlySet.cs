@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Melmedex.Prireza.CoreDotNet.IO;
-using Melmedex.Prireza.CoreDotNet.Util;
 
 namespace Melmedex.Prireza.CoreDotNet.Collections
 {

@@ -1,4 +1,3 @@
-using Melmedex.Prireza.CoreDotNet.IO;
 using Melmedex.Prireza.CoreDotNet.Util;
 using System;
 using System.Collections.Generic;

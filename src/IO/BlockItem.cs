@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Melmedex.Prireza.CoreDotNet.IO;
 
 namespace Melmedex.Prireza.CoreDotNet.IO
 {

@@ -1,6 +1,3 @@
-using System;
-using Melmedex.Prireza.CoreDotNet.Services;
-
 namespace Melmedex.Prireza.CoreDotNet.IO
 {
 	public class BlockUtil

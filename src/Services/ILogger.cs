@@ -1,6 +1,3 @@
-using System;
-using Melmedex.Prireza.CoreDotNet.IO;
-
 namespace Melmedex.Prireza.CoreDotNet.Services
 {
     /// <summary>

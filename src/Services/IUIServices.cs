@@ -1,6 +1,3 @@
-using System.Diagnostics.CodeAnalysis;
-using System.Runtime.ConstrainedExecution;
-
 namespace Melmedex.Prireza.CoreDotNet.Services
 {
     /// <summary>
